@@ -28,8 +28,8 @@ public class oldAgainstWall : MonoBehaviour {
 		defaultVolume = audio.volume; 
 
 		//get the child gameObcject 
-		childBody = gameObject.GetComponentInChildren<Transform>();
-		audioChild = gameObject.GetComponentInChildren<AudioSource>();
+		childBody = gameObject.GetComponentsInChildren<Transform>()[1];
+		audioChild = gameObject.GetComponentsInChildren<AudioSource>()[1];
 
 	}
 	

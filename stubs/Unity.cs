@@ -109,7 +109,6 @@ public sealed class GameObject : Object {
 	public T[] GetComponents<T>() where T : Component { return components.OfType<T>().ToArray(); }
 	// The object itself first, then its children depth first, in the order they were parented
 	public T[] GetComponentsInChildren<T>() where T : Component { return transform.Tree().SelectMany(t => t.GetComponents<T>()).ToArray(); }
-	public T GetComponentInChildren<T>() where T : Component { return GetComponentsInChildren<T>().FirstOrDefault(); }
 	public static GameObject Find(string name){ return Engine.objects.FirstOrDefault(o => o.activeSelf && o.name == name); }
 }
 
