@@ -216,11 +216,11 @@ public class BoxCollider : Collider {
 		}
 		return t0 <= t1;
 	}
-	// Distance to p in x and z
-	internal float Flat(Vector3 p){
+	// From its nearest point to p, in x and z
+	internal Vector3 Away(Vector3 p){
 		Vector3 d = p - Nearest(p);
 		d.y = 0;
-		return d.magnitude;
+		return d;
 	}
 }
 
@@ -245,14 +245,12 @@ public class CharacterController : Collider {
 			return collisionFlags;
 		Vector3 p = transform.position + motion;
 		foreach(BoxCollider box in Engine.Colliders().OfType<BoxCollider>().Where(b => !b.isTrigger)){
-			float m = box.Flat(p);
-			if(m >= radius)
+			Vector3 d = box.Away(p);
+			if(d.magnitude >= radius)
 				continue;
-			Vector3 q = box.Nearest(p), d = p - q;
-			d.y = 0;
-			p = new Vector3(q.x, p.y, q.z) + d * (radius / m);
 			collisionFlags = CollisionFlags.Sides;
-			Engine.Send(gameObject, "OnControllerColliderHit", new ControllerColliderHit { point = q });
+			Engine.Send(gameObject, "OnControllerColliderHit", new ControllerColliderHit { point = box.Nearest(p) });
+			p += d * (radius / d.magnitude - 1);
 		}
 		transform.position = p;
 		return collisionFlags;
@@ -317,7 +315,7 @@ public static class Engine {
 		List<Collider> colliders = Colliders().ToList();
 		foreach(CharacterController c in colliders.OfType<CharacterController>())
 			foreach(BoxCollider box in colliders.OfType<BoxCollider>()){
-				float m = box.Flat(c.transform.position);
+				float m = box.Away(c.transform.position).magnitude;
 				if(m < c.radius || !box.isTrigger && m <= c.radius + 0.01f){
 					Touch(c, box, touching.Contains((c, box)) ? "Stay" : "Enter");
 					now.Add((c, box));
