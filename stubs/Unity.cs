@@ -201,9 +201,11 @@ public class Collider : Component {
 // host: a box centred on its object, not rotated
 public class BoxCollider : Collider {
 	public Vector3 size = new Vector3(1, 1, 1);
-	internal Vector3 Nearest(Vector3 p){ return N.Vector3.Clamp(p, transform.position - size * 0.5f, transform.position + size * 0.5f); }
+	Vector3 min { get { return transform.position - size * 0.5f; } }
+	Vector3 max { get { return transform.position + size * 0.5f; } }
+	internal Vector3 Nearest(Vector3 p){ return N.Vector3.Clamp(p, min, max); }
 	internal bool Crosses(Vector3 a, Vector3 b){
-		Vector3 lo = transform.position - size * 0.5f, hi = transform.position + size * 0.5f;
+		Vector3 lo = min, hi = max;
 		float t0 = 0, t1 = 1;
 		for(int i = 0; i < 3; i++){
 			float d = b[i] - a[i], u = (lo[i] - a[i]) / d, v = (hi[i] - a[i]) / d;
@@ -285,7 +287,8 @@ public static class Engine {
 		builder(level);
 	}
 
-	internal static IEnumerable<Collider> Colliders(){ return objects.Where(o => o.activeSelf).SelectMany(o => o.GetComponents<Collider>()); }
+	static IEnumerable<GameObject> Active(){ return objects.Where(o => o.activeSelf); }
+	internal static IEnumerable<Collider> Colliders(){ return Active().SelectMany(o => o.GetComponents<Collider>()); }
 
 	public static void Frame(){
 		List<MonoBehaviour> fresh = added.ToList();
@@ -293,7 +296,7 @@ public static class Engine {
 		fresh.ForEach(b => Send(b, "Awake"));
 		fresh.ForEach(b => Send(b, "Start"));
 		Contacts();
-		foreach(MonoBehaviour b in objects.Where(o => o.activeSelf).SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList())
+		foreach(MonoBehaviour b in Active().SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList())
 			if(b.enabled)
 				Send(b, "Update");
 		foreach(AudioSource a in objects.SelectMany(o => o.GetComponents<AudioSource>()).Where(a => a.isPlaying))
