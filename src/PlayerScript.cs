@@ -48,8 +48,6 @@ public class PlayerScript : MonoBehaviour {
 	//go to the menu on the click of the menu button 
 	public void DisplayMenu(){
 		Application.LoadLevel(0);  
-		// Runs right after the load request; on platforms where Quit works the application exits.
-		Application.Quit();
 	}
 
 	//called by a soundReached script bound on a sound on arrive 

@@ -8,9 +8,9 @@ public class desactive : MonoBehaviour {
 	}
 
 	void Update () {
-		// Searched every frame; "toto" must exist, and once deactivated Find no longer returns it.
+		// Searched every frame; once deactivated Find no longer returns it, so there is nothing left to do.
 		tata =GameObject.Find("toto");
-		if(Input.anyKeyDown){
+		if(Input.anyKeyDown && tata != null){
 			tata.transform.Translate(0,1,0);
 			tata.SetActive(false);
 		}

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -194,7 +196,7 @@ public class GameTests {
 		player.DisplayMenu();
 		Frames(1);
 		Assert.Equal(0, Application.loadedLevel);
-		Assert.True(Application.quitAsked);
+		Assert.False(Application.quitAsked);
 	}
 
 	[Fact]
@@ -218,5 +220,13 @@ public class GameTests {
 		Frames(2);
 		Near(new Vector3(0, 1, 0), toto.transform.position);
 		Assert.False(toto.activeSelf);
+		// A second key finds no toto and must not throw
+		TextWriter console = Console.Error;
+		StringWriter errors = new StringWriter();
+		Console.SetError(errors);
+		Input.anyKeyDown = true;
+		Frames(1);
+		Console.SetError(console);
+		Assert.Empty(errors.ToString());
 	}
 }
