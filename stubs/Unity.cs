@@ -109,7 +109,7 @@ public sealed class GameObject : Object {
 	public T[] GetComponents<T>() where T : Component { return components.OfType<T>().ToArray(); }
 	// The object itself first, then its children depth first, in the order they were parented
 	public T[] GetComponentsInChildren<T>() where T : Component { return transform.Tree().SelectMany(t => t.GetComponents<T>()).ToArray(); }
-	public static GameObject Find(string name){ return Engine.objects.FirstOrDefault(o => o.activeSelf && o.name == name); }
+	public static GameObject Find(string name){ return Engine.Active().FirstOrDefault(o => o.name == name); }
 }
 
 public class Component : Object {
@@ -287,7 +287,7 @@ public static class Engine {
 		builder(level);
 	}
 
-	static IEnumerable<GameObject> Active(){ return objects.Where(o => o.activeSelf); }
+	internal static IEnumerable<GameObject> Active(){ return objects.Where(o => o.activeSelf); }
 	internal static IEnumerable<Collider> Colliders(){ return Active().SelectMany(o => o.GetComponents<Collider>()); }
 
 	public static void Frame(){
