@@ -2,17 +2,17 @@ using UnityEngine;
 
 public class desactive : MonoBehaviour {
 
-	private GameObject tata;
+	private GameObject toto;
 	void Start () {
 	
 	}
 
 	void Update () {
 		// Searched every frame; once deactivated Find no longer returns it, so there is nothing left to do.
-		tata =GameObject.Find("toto");
-		if(Input.anyKeyDown && tata != null){
-			tata.transform.Translate(0,1,0);
-			tata.SetActive(false);
+		toto =GameObject.Find("toto");
+		if(Input.anyKeyDown && toto != null){
+			toto.transform.Translate(0,1,0);
+			toto.SetActive(false);
 		}
 	}
 }
