@@ -59,7 +59,7 @@ public class oldAgainstWall : MonoBehaviour {
 			if(audioChild.volume == 0){
 				// Once silent, the child returns to its local origin and the fade stops.
 				audioChild.Pause();
-				childBody.localPosition = new Vector3(0,0,0);
+				childBody.localPosition = Vector3.zero;
 				stopMovingAgainstWall = false;
 			}
 			
