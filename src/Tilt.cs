@@ -14,7 +14,6 @@ public class Tilt : MonoBehaviour {
 	void Update () {
 		Vector3 vel = Vector3.zero;
 		Vector3 forward = Vector3.zero;
-		Vector3 rotation = Vector3.zero;
 
 		//get the acceleration values of the device
 		vel.x = -Input.acceleration.x;
@@ -38,9 +37,8 @@ public class Tilt : MonoBehaviour {
 			controller.Move(forward * 0.1f);
 		
 		//rotate the character depending on the gyroscope infos
-		rotation.y = Input.gyro.rotationRateUnbiased.y ;
 		// Turns by the device's angular rate each frame.
-		controller.transform.Rotate(0, -rotation.y, 0);
+		controller.transform.Rotate(0, -Input.gyro.rotationRateUnbiased.y, 0);
 		
 	}
 }
